@@ -6,7 +6,6 @@ using EvraVia.Models;
 using TeltaVio.Utilities;
 using EvraVia.Components.UI;
 using EvraVia.Appendix;
-using Localizer = TeltaVio.GameCenterWrapper.Localizer;
 using App.Managers;
 using App.Models;
 using App.Components.UI;

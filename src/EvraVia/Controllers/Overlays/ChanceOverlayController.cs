@@ -7,7 +7,6 @@ using EvraVia.Components.UI;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using EvraVia.Appendix;
-using EvraVia.Controllers.Inputs;
 using EvraVia.Controllers.Scenes;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using EvraVia.Components.UI;
 using EvraVia.Controllers.Overlays;
 using EvraVia.Managers;
 using EvraVia.Models;
-using EvraVia.Utilities;
 using TeltaVio;
 using TeltaVio.Components.UI;
 using TeltaVio.Utilities;
@@ -331,7 +330,7 @@ namespace EvraVia.Controllers.Scenes
                     if (mission != null) 
                     {
                         int total = mission.patterns.Length;
-                        int current = result.GetMetric<int>(GameResult.Metric.ValidatedPatterns, 0);
+                        int current = result.GetMetric(GameResult.Metric.ValidatedPatterns, 0);
 
                         // Get the order index
                         int? index = Singleton<MissionManager>.Instance.GetIndex(mission);
@@ -386,7 +385,7 @@ namespace EvraVia.Controllers.Scenes
 
         private void RefreshCountdown(int countdown, bool animated = false)
         {
-            countdownLabel.SetTime(countdown, animated: animated);
+            countdownLabel.SetTime(countdown, colorAnimation: animated);
         }
 
         //------------------------------------------------//

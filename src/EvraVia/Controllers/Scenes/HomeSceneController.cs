@@ -7,7 +7,6 @@ using EvraVia.Managers;
 using EvraVia.Components.UI;
 using TeltaVio.Components.UX;
 using EvraVia.Appendix;
-using Localizer = TeltaVio.GameCenterWrapper.Localizer;
 using App.Managers;
 using EvraVia.Controllers.Overlays;
 

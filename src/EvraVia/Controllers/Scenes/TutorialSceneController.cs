@@ -8,7 +8,6 @@ using EvraVia.Components;
 using TeltaVio.Utilities;
 using EvraVia.Managers;
 using EvraVia.Controllers.Overlays;
-using Localizer = TeltaVio.GameCenterWrapper.Localizer;
 
 namespace EvraVia.Controllers.Scenes
 {

@@ -1,0 +1,31 @@
+namespace EvraVia.Models
+{
+    // What a sequencer knows of the game when it is asked for rules.
+    public struct GameContext
+    {
+        public enum Type
+        {
+            None,
+            Start,
+            Tick,
+            GoodAnswer,
+            BadAnswer
+        }
+
+        public GameContext(Type type, int score, int remainingTime, float gridEulerAngle)
+        {
+            this.ContextType = type;
+            this.Score = score;
+            this.RemainingTime = remainingTime;
+            this.GridEulerAngle = gridEulerAngle;
+        }
+
+        public Type ContextType { get; private set; }
+
+        public int Score { get; private set; }
+
+        public int RemainingTime { get; private set; }
+
+        public float GridEulerAngle { get; private set; }
+    }
+}

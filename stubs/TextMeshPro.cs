@@ -1,0 +1,15 @@
+// Stand-in for TextMesh Pro (TMPro): a UI text graphic holding its values.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : Graphic
+    {
+        public string text { get; set; } = "";
+        public float lineSpacing { get; set; }
+        public Vector4 margin { get; set; }
+
+        public void SetText(string sourceText) { text = sourceText; }
+    }
+}
