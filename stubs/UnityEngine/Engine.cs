@@ -128,9 +128,7 @@ namespace UnityEngine
             foreach (var go in built) go.mLive = true;
             ActiveScene = new Scene(name);
             Time.sLevelLoadTime = Time.sTime;
-            foreach (var go in built)
-                if (go.activeInHierarchy)
-                    foreach (var c in go.mComponents.ToList()) Activate(c);
+            AwakeAll(built);
             SceneManager.RaiseActiveSceneChanged(previous, ActiveScene);
         }
 
@@ -153,7 +151,7 @@ namespace UnityEngine
         public static IReadOnlyList<GameObject> Objects { get { return LiveObjects().ToList(); } }
 
         // Start over: every object destroyed, saved data erased, the clock kept.
-        public static void Reset(string persistentDataPath)
+        public static void Reset(string persistentDataPath = null)
         {
             foreach (var go in sObjects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             sObjects.Clear();
@@ -166,7 +164,7 @@ namespace UnityEngine
             sPendingScene = null;
             QuitRequested = false;
             ActiveScene = default(Scene);
-            Application.sPersistentDataPath = persistentDataPath;
+            Application.sPersistentDataPath = persistentDataPath ?? Application.sPersistentDataPath;
             PlayerPrefs.Reload();
         }
 
@@ -364,11 +362,17 @@ namespace UnityEngine
                 if (sBuildingPrefab) copy.mIsAsset = true;
                 else { sObjects.Add(copy); copy.mLive = sBuilding == 0; }
             }
-            if (!sBuildingPrefab && sBuilding == 0)
-                foreach (var copy in copies)
-                    if (copy.activeInHierarchy)
-                        foreach (var c in copy.mComponents.ToList()) Activate(c);
+            if (!sBuildingPrefab && sBuilding == 0) AwakeAll(copies);
             return (T)map[original];
+        }
+
+        // A loaded scene or a new copy of a prefab wakes up children first, the order in which Unity
+        // has woken this project's scenes (a bar's button is awake before its panel listens to it).
+        static void AwakeAll(List<GameObject> objects)
+        {
+            foreach (var go in Enumerable.Reverse(objects))
+                if (go.activeInHierarchy)
+                    foreach (var c in go.mComponents.ToList()) Activate(c);
         }
 
         static void CopyTree(Transform source, Dictionary<Object, Object> map, List<GameObject> copies)
@@ -424,16 +428,27 @@ namespace UnityEngine
 
         // Pointer input: delivered only to an object active in the hierarchy that no CanvasGroup hides from raycasts.
 
+        // A full-screen graphic drawn over the object (a later sibling of it or of one of its parents) catches the pointer.
         public static bool Reachable(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return false;
             for (var t = go.transform; t != null; t = t.parent)
+            {
                 foreach (var group in t.gameObject.GetComponents<CanvasGroup>())
-                {
                     if (!group.blocksRaycasts) return false;
-                    if (group.ignoreParentGroups) return true;
-                }
+                if (t.parent == null) break;
+                foreach (var sibling in t.parent.mChildren.SkipWhile(s => s != t).Skip(1))
+                    if (sibling.Subtree().Any(s => CoversScreen(s, go.transform.root))) return false;
+            }
             return true;
+        }
+
+        static bool CoversScreen(Transform t, Transform root)
+        {
+            var graphic = t.GetComponent<Graphic>();
+            var size = ((RectTransform)t).sizeDelta;
+            var screen = ((RectTransform)root).sizeDelta;
+            return graphic != null && graphic.raycastTarget && t.gameObject.activeInHierarchy && size.x >= screen.x && size.y >= screen.y;
         }
 
         public static bool Click(GameObject go)
