@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool isInitialized { get; private set; }
+        public static bool isInitialized { get; internal set; }
 
         public static void Initialize(string gameId)
         {

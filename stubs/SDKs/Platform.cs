@@ -8,7 +8,7 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
+        public static bool IsInitialized { get; internal set; }
 
         public static void Init(InitDelegate onInitComplete = null)
         {

@@ -166,6 +166,10 @@ namespace UnityEngine
             ActiveScene = default(Scene);
             Application.sPersistentDataPath = persistentDataPath ?? Application.sPersistentDataPath;
             PlayerPrefs.Reload();
+            // A new run of the app: the SDKs start uninitialised.
+            UnityEngine.Advertisements.Advertisement.isInitialized = false;
+            Facebook.Unity.FB.IsInitialized = false;
+            Social.SignOut();
         }
 
         // Frames

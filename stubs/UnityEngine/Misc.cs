@@ -188,7 +188,8 @@ namespace UnityEngine
             }
         }
 
-        public static ILocalUser localUser { get; } = new LocalUser();
+        public static ILocalUser localUser { get; private set; } = new LocalUser();
+        internal static void SignOut() { localUser = new LocalUser(); }
 
         public static void ShowLeaderboardUI() { Engine.Log("[social] leaderboards"); }
         public static void ShowAchievementsUI() { Engine.Log("[social] achievements"); }
