@@ -38,6 +38,16 @@ namespace Tests
             return phone;
         }
 
+        // An empty engine without a scene, for the game's parts on their own; returns the stand-ins' log.
+        public static List<string> Blank(params (string key, object value)[] saved)
+        {
+            var log = new List<string>();
+            Engine.Reset(Path.Combine(Path.GetTempPath(), "9tiles-tests", Guid.NewGuid().ToString()));
+            Engine.Log = log.Add;
+            foreach (var (key, value) in saved) PlayerPrefs.SetString(key, value.ToString());
+            return log;
+        }
+
         public Phone Launch(string scene = "Start")
         {
             Engine.Log = Log.Add;
