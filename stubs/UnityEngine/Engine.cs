@@ -70,7 +70,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+    public enum KeyCode { None, Escape }
 
     public static class Engine
     {

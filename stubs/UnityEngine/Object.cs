@@ -197,8 +197,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return mParent == null ? this : mParent.root; } }
-        public int childCount { get { return mChildren.Count; } }
-        public Transform GetChild(int index) { return mChildren[index]; }
 
         public Vector3 position
         {
@@ -234,8 +232,6 @@ namespace UnityEngine
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 
         // Corners in world units (100 canvas pixels a unit): bottom-left, top-left, top-right, bottom-right.
         public void GetWorldCorners(Vector3[] corners)

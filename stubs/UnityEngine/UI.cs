@@ -82,10 +82,7 @@ namespace UnityEngine.UI
             if (!interactable || !isActiveAndEnabled) return false;
             for (var t = transform; t != null; t = t.parent)
                 foreach (var group in t.gameObject.GetComponents<CanvasGroup>())
-                {
                     if (!group.interactable) return false;
-                    if (group.ignoreParentGroups) return true;
-                }
             return true;
         }
     }
@@ -128,7 +125,6 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public sealed class Canvas : Behaviour

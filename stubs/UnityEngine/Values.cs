@@ -91,8 +91,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random sRandom = new System.Random();
-        public static void InitState(int seed) { sRandom = new System.Random(seed); }
+        static readonly System.Random sRandom = new System.Random();
         // The upper bound is exclusive for integers, inclusive for floats.
         public static int Range(int minInclusive, int maxExclusive) { return maxExclusive <= minInclusive ? minInclusive : sRandom.Next(minInclusive, maxExclusive); }
         public static float Range(float minInclusive, float maxInclusive) { return minInclusive + (float)sRandom.NextDouble() * (maxInclusive - minInclusive); }
