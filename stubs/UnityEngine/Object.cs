@@ -12,9 +12,6 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && mDestroyed; }
-        public override int GetHashCode() { return base.GetHashCode(); }
-
         // A destroyed object compares equal to null, as in Unity.
         public static bool operator ==(Object a, Object b)
         {
@@ -53,8 +50,6 @@ namespace UnityEngine
                         if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object
@@ -64,8 +59,6 @@ namespace UnityEngine
         internal bool mIsAsset;
         internal bool mLive;
         internal bool mKept;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
