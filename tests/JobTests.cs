@@ -105,7 +105,9 @@ namespace Tests
         public void EndlessGame_CountsDown_ScoresTenThenEleven_AddsASecondAPattern_ShakesOnAWrongCopy()
         {
             var phone = Phone.AtHome();
-            phone.Do("click Play", "wait 0.4");
+            phone.Do("click Play");
+            phone.Session.Execute("touch 1 1");
+            phone.Do("wait 0.1");
             Assert.Equal("3", phone.Text("Countdown"));
             phone.Do("wait 0.75");
             Assert.Equal("2", phone.Text("Countdown"));

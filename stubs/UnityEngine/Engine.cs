@@ -188,6 +188,8 @@ namespace UnityEngine
             Input.sKeysDown.Clear();
             Input.sKeysDown.UnionWith(sPendingKeys);
             sPendingKeys.Clear();
+            // A scene asked for in the last frame opens now: its Start calls come before its first frame and any input.
+            if (sPendingScene != null) LoadScene(sPendingScene);
 
             var behaviours = LiveObjects().SelectMany(g => g.mComponents).OfType<MonoBehaviour>().ToList();
             foreach (var b in behaviours)
@@ -201,7 +203,6 @@ namespace UnityEngine
 
             foreach (var obj in sDestroyQueue.ToList()) DestroyNow(obj);
             sDestroyQueue.Clear();
-            if (sPendingScene != null) LoadScene(sPendingScene);
         }
 
         internal static void After(float seconds, Action action)
