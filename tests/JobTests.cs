@@ -290,6 +290,7 @@ namespace Tests
             try { phone.Do("click NoAds", "wait 1"); }
             finally { UnityEngine.Purchasing.StandInStore.PaymentAccepted = false; }
             Assert.Equal("Thank you! Ads are gone", phone.Text("Notification"));
+            Assert.Equal("[ads] banner hidden", phone.Log.Last(l => l.StartsWith("[ads] banner")));
             Assert.True(phone.Logged("[gameanalytics] business io.teltavio.9tiles.products.noads 199 USD"));
             Assert.DoesNotContain("NoAds", phone.Buttons);
             Assert.DoesNotContain("CrossPromo", phone.Buttons);

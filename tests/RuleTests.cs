@@ -327,7 +327,7 @@ namespace Tests
 
             hud.PushNotification("one", null, Color.white, true, 1f);
             hud.PushNotification("two", null, Color.white, true, 1f);
-            hud.PushLoader("loading", Color.white, true);
+            EvraVia.Appendix.AppHelpers.DisplayLoader("loading");
             hud.PushNotification("three", null, Color.white, true, 1f);
             Engine.Run(2f);
             Assert.Equal("loading", shown());

@@ -1,4 +1,5 @@
 // Stand-ins for Firebase Analytics and GameAnalytics: every screen and event is logged.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -8,7 +9,7 @@ namespace Firebase.Analytics
     {
         readonly string mText;
         public Parameter(string name, long value) { mText = name + "=" + value; }
-        public Parameter(string name, double value) { mText = name + "=" + value.ToString("0.##"); }
+        public Parameter(string name, double value) { mText = name + "=" + value.ToString("0.##", CultureInfo.InvariantCulture); }
         public override string ToString() { return mText; }
     }
 

@@ -202,7 +202,7 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Engine.Log("[social] achievement " + achievementID + " at " + progress + "%");
+            Engine.Log("[social] achievement " + achievementID + " at " + progress.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
             callback?.Invoke(true);
         }
     }

@@ -17,6 +17,16 @@ namespace EvraVia.Managers
 
         protected AdsManager() : base() {}
 
+        private void OnEnable()
+        {
+            Player.OnProductNoAdsActivated += HideBanner;
+        }
+
+        private void OnDisable()
+        {
+            Player.OnProductNoAdsActivated -= HideBanner;
+        }
+
         public void Warmup()
         {
             if (!Advertisement.isInitialized) Advertisement.Initialize(kGameId);

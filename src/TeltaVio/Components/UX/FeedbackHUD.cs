@@ -74,6 +74,7 @@ namespace TeltaVio.Components.UX
         {
             if (!mShowing) return;
 
+            mQueue.Dequeue();
             CancelInvoke("DismissCurrentNotification");
             mShowing = false;
             mLabel.gameObject.SetActive(false);
@@ -84,7 +85,7 @@ namespace TeltaVio.Components.UX
         {
             if (mLoading || mQueue.Count == 0) return;
 
-            var notification = mQueue.Dequeue();
+            var notification = mQueue.Peek();
             mShowing = true;
             mSkippable = notification.skippable;
             Display(notification.message, notification.icon, notification.color, true);
