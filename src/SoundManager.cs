@@ -1,7 +1,6 @@
 using TeltaVio.Utilities;
 using UnityEngine;
 
-// Effects and music by id from the sound bundle; silent while the player has the sound off.
 public class SoundManager : Singleton<SoundManager>
 {
     public delegate void MuteEvent(bool mute);

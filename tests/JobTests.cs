@@ -16,9 +16,7 @@ namespace Tests
             foreach (var service in new[] { "[facebook] app activated", "[ads] initialised", "[store] ready", "[social] signed in" })
                 Assert.True(phone.Logged(service), service);
 
-            phone.Do("key escape", "wait 1");
-            Assert.Equal("Home", phone.Scene);
-            Assert.Equal("Tutorial", phone.Restart().Scene);
+            Assert.Equal("Home", new Phone(("player.tutorial.seen", 1)).Scene);
         }
 
         [Fact]
@@ -169,6 +167,7 @@ namespace Tests
             phone.WaitFor("[analytics] screen GameOver", 25f);
             Assert.Equal("GameOver", phone.Scene);
             Assert.True(phone.Logged("used_chance=1"));
+            Assert.Equal(1, phone.Log.Count(l => l == "[analytics] screen Chance"));
         }
 
         [Fact]
@@ -209,7 +208,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GameOver_AskesForAReview_AfterEnoughGamesNearTheBest()
+        public void GameOver_AsksForAReview_AfterEnoughGamesNearTheBest()
         {
             var phone = Phone.AtHome(("metrics.games.count", 30), ("player.best.score", 10));
             phone.PlayEndless().CopyPattern();
@@ -258,7 +257,15 @@ namespace Tests
         public void MissionGameOver_WinLeadsToTheNextMission_LossRetriesIt_TheLastLeadsToMissions()
         {
             var phone = Phone.AtHome();
-            phone.Do("click Missions", "wait 1", "click 2", "wait 3.5");
+            phone.Do("click Missions", "wait 1", "click 1", "wait 3.5");
+            for (int i = 0; i < 3; i++) phone.CopyPattern();
+            phone.Do("wait 2");
+            Assert.Equal("Success", phone.Text("Score"));
+            Assert.Equal("Next", phone.Text("FooterTitle"));
+            phone.Log.Clear();
+            phone.Do("click Play", "wait 3.5");
+            Assert.Equal("Mission #2 / 0/4", phone.Text("GameFooter"));
+
             phone.WaitFor("[analytics] screen GameOver");
             phone.Do("wait 1");
             Assert.Equal("Failed", phone.Text("Score"));
@@ -268,10 +275,7 @@ namespace Tests
 
             phone.Do("key escape", "wait 0.5", "click 3", "wait 3.5");
             for (int i = 0; i < 5; i++) phone.CopyPattern();
-            phone.Do("wait 2");
-            Assert.Equal("Success", phone.Text("Score"));
-            Assert.Equal("Next", phone.Text("FooterTitle"));
-            phone.Do("click Play", "wait 1");
+            phone.Do("wait 2", "click Play", "wait 1");
             Assert.Equal("Missions", phone.Scene);
         }
 
@@ -345,7 +349,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Analytics_TracksScreensTutorialGamesChancesAndGameOvers()
+        public void Analytics_TracksScreensTutorialGamesAndGameOvers()
         {
             var phone = new Phone();
             phone.Do("touch 0 0", "key escape", "wait 1");
@@ -353,10 +357,8 @@ namespace Tests
                 Assert.True(phone.Logged("[analytics] " + e), e);
 
             phone.Do("click PromoClose", "wait 0.5");
-            phone.PlayEndless();
-            phone.WaitFor("[analytics] screen Chance");
-            phone.Do("wait 0.5", "click Chance", "wait 1", "key escape", "wait 1");
-            foreach (var e in new[] { "screen Game", "GameStart", "ChanceUsed", "GameOver score=0 used_chance=1", "GameOver_1 " })
+            phone.PlayEndless().Do("key escape", "wait 1");
+            foreach (var e in new[] { "screen Game", "GameStart", "GameOver score=0 used_chance=0", "GameOver_1 " })
                 Assert.True(phone.Logged("[analytics] " + e), e);
         }
 

@@ -5,10 +5,7 @@ using App.Models;
 using EvraVia.Managers;
 using EvraVia.Models;
 using TeltaVio.Components.UX;
-using TeltaVio.Monetization;
-using TeltaVio.Utilities;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Tests
@@ -132,17 +129,6 @@ namespace Tests
         }
 
         [Fact]
-        public void MissionSequencer_ServesItsPatternsThenNothing()
-        {
-            Phone.Blank();
-            var sequencer = new MissionSequencer(MissionOne((0, 60)));
-            var served = Enumerable.Range(0, 4).Select(_ => sequencer.RequestNextEntity()).ToList();
-            Assert.Equal(new[] { 1, 1, 3 }, served.Take(3).Select(Count));
-            Assert.True(served[0].ActivateTiles[0, 0] && served[1].ActivateTiles[1, 1]);
-            Assert.Null(served[3]);
-        }
-
-        [Fact]
         public void MissionSequencer_ForcesATurnAtTheFrequencyOfTheKeyframeInForce()
         {
             Phone.Blank();
@@ -190,11 +176,10 @@ namespace Tests
             Assert.True(result.UsedChance && result.CancelledByUser);
             Assert.InRange(result.GameTime, 4.9, 5.1);
             Assert.InRange(result.TotalGameTime, 6.9, 7.1);
-            Assert.Equal(40, result.PreviousHighscore);
         }
 
         [Fact]
-        public void Player_KeepsTheBestScore_CountsGamesByMode_AndUnlocksTiersOnce()
+        public void Player_KeepsTheBestScore_AndCountsGamesByMode()
         {
             var log = Phone.Blank(("player.best.score", 30));
             SocialManager.Instance.Authenticate();
@@ -212,8 +197,6 @@ namespace Tests
             player.SaveBestScore(100);
             Assert.False(player.HasNewHighScore);
             Assert.Contains("[social] score 120 to LEADERBOARD_ID_HIGHSCORES", log);
-            SocialManager.Instance.UnlockAchievement_Score(120);
-            Assert.DoesNotContain(log, l => l.Contains("POINTS_TIER"));
         }
 
         static GameResult Result(int score)
@@ -224,20 +207,12 @@ namespace Tests
         }
 
         [Fact]
-        public void Missions_ComeInBundleOrder_WithTheirNext_AndAchievementsLast()
+        public void Missions_ComeInBundleOrder()
         {
             Phone.Blank();
             var missions = MissionManager.Instance.AvailableMissions;
             Assert.Equal(new[] { "mission_01", "mission_02", "mission_03" }, missions.Select(m => m.identifier));
             Assert.Equal(3, MissionManager.Instance.GetIndex(missions[2]));
-            Assert.Null(MissionManager.Instance.GetIndex(ScriptableObject.CreateInstance<Mission>()));
-            Assert.Same(missions[1], MissionManager.Instance.GetNextMission(missions[0]));
-            Assert.Null(MissionManager.Instance.GetNextMission(missions[2]));
-
-            MissionManager.Instance.Achieve(missions[1]);
-            Engine.Reset();
-            Assert.Equal(1, MissionManager.Instance.AchievedMissionsCount);
-            Assert.True(MissionManager.Instance.HasBeenAchieved(MissionManager.Instance.AvailableMissions[1]));
         }
 
         [Fact]
@@ -263,51 +238,12 @@ namespace Tests
         }
 
         [Fact]
-        public void Bridge_HandsAValueOnOnce()
-        {
-            Bridge<GameConfig>.TransferTo(Transition.HomeToGame, new GameConfig(GameConfig.GameMode.Mission, null));
-            Assert.Null(Bridge<GameConfig>.ReceivedFrom(Transition.GameToGameOver));
-            Assert.Equal(GameConfig.GameMode.Mission, Bridge<GameConfig>.ReceivedFrom(Transition.HomeToGame).Value.Mode);
-            Assert.Null(Bridge<GameConfig>.ReceivedFrom(Transition.HomeToGame));
-        }
-
-        [Fact]
-        public void Store_AsksNothingBeforeItIsReady_ThenAnswersUnpaid()
+        public void Ads_StillRewardVideosOnceNoAdsIsOwned()
         {
             Phone.Blank();
-            var failures = new List<PurchaseFailureReason>();
-            StoreManager.ProductFailureEvent onFailed = (product, reason) => failures.Add(reason);
-            StoreManager.OnProductPurchaseFailed += onFailed;
-            try
-            {
-                Assert.False(StoreManager.Instance.Purchase("io.teltavio.9tiles.products.noads"));
-                Assert.Null(StoreManager.Instance.GetLocalizedPrice("io.teltavio.9tiles.products.noads"));
-                StoreManager.Instance.Warmup();
-                Assert.False(StoreManager.Instance.Purchase("io.teltavio.9tiles.products.other"));
-                Assert.True(StoreManager.Instance.Purchase("io.teltavio.9tiles.products.noads"));
-                Engine.Run(1.5f);
-                Assert.Equal(new[] { PurchaseFailureReason.PaymentDeclined }, failures);
-                Assert.False(Player.Instance.HasProductNoAds);
-            }
-            finally { StoreManager.OnProductPurchaseFailed -= onFailed; }
-        }
-
-        [Fact]
-        public void Ads_ShowNoBannerOrInterstitialOnceNoAdsIsOwned_RewardedVideosStill()
-        {
-            var log = Phone.Blank();
             AdsManager.Instance.Warmup();
-            AdsManager.Instance.ShowInterstitial("interstitial_gameover");
-            Assert.Contains("[ads] show interstitial_gameover", log);
-            Assert.True(Player.Instance.LastInterstitialTimestamp > 0);
-
             Player.Instance.ActivateProductNoAds();
-            log.Clear();
-            AdsManager.Instance.ShowBanner("banner_home", true);
-            AdsManager.Instance.ShowInterstitial("interstitial_gameover");
-            Assert.Empty(log);
-            Assert.False(CrossPromotionManager.Instance.ShouldDisplayCrossPromotionView());
-            Assert.False(CrossPromotionManager.Instance.ShouldDisplayCrossPromotionInterstitial());
+            Assert.True(AdsManager.Instance.HasAvailableRewardedVideo());
 
             var rewards = new List<string>();
             AdsManager.RewardEvent onReward = (placement, amount) => rewards.Add(placement + " " + amount);

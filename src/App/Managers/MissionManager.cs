@@ -7,7 +7,6 @@ using UnityEngine;
 
 namespace App.Managers
 {
-    // The missions of the bundle, in order, and which of them the player has achieved.
     public class MissionManager : Singleton<MissionManager>
     {
         protected MissionManager() : base() {}

@@ -3,7 +3,6 @@ using UnityEngine.Advertisements;
 
 namespace EvraVia.Managers
 {
-    // Banners, interstitials and rewarded videos from the ad network; no banner or interstitial once No Ads is owned.
     public class AdsManager : Singleton<AdsManager>
     {
         public delegate void RewardEvent(string identifier, int amount);
@@ -29,7 +28,7 @@ namespace EvraVia.Managers
 
         public void Warmup()
         {
-            if (!Advertisement.isInitialized) Advertisement.Initialize(kGameId);
+            Advertisement.Initialize(kGameId);
         }
 
         public void ShowBanner(string placement, bool bottom)

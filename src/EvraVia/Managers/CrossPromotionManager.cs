@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace EvraVia.Managers
 {
-    // Promotes the studio's other games: nothing once No Ads is owned, the interstitial once a session.
     public class CrossPromotionManager : Singleton<CrossPromotionManager>
     {
         private const string kStoreURL = "market://search?q=pub:TeltaVio";

@@ -1,6 +1,5 @@
 namespace EvraVia.Models
 {
-    // What a sequencer knows of the game when it is asked for rules.
     public struct GameContext
     {
         public enum Type

@@ -4,8 +4,6 @@ using UnityEngine.Purchasing;
 
 namespace TeltaVio.Monetization
 {
-    // The app's store over Unity IAP: products come from the ProductCatalog, and a bought or
-    // restored product is activated by it.
     public class StoreManager : Singleton<StoreManager>, IStoreListener
     {
         public delegate void VoidEvent();
@@ -28,8 +26,6 @@ namespace TeltaVio.Monetization
 
         public void Warmup()
         {
-            if (Initialized) return;
-
             var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach (var reference in mCatalog.references)
             {
@@ -45,7 +41,7 @@ namespace TeltaVio.Monetization
             if (!Initialized) return false;
 
             var product = mController.products.WithID(productId);
-            if (product == null || !product.availableToPurchase) return false;
+            if (!product.availableToPurchase) return false;
 
             mController.InitiatePurchase(product);
             return true;
@@ -55,8 +51,7 @@ namespace TeltaVio.Monetization
         {
             if (!Initialized) return null;
 
-            var product = mController.products.WithID(productId);
-            return product != null ? product.metadata.localizedPriceString : null;
+            return mController.products.WithID(productId).metadata.localizedPriceString;
         }
 
         public void RestoreTransactions(Action<bool> callback)

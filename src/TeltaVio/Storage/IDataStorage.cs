@@ -2,10 +2,10 @@ namespace TeltaVio.Storage
 {
     public interface IDataStorage
     {
-        int GetInt(string key, int defaultValue = 0);
+        int GetInt(string key);
         void SetInt(string key, int value);
 
-        double GetDouble(string key, double defaultValue = 0.0);
+        double GetDouble(string key);
         void SetDouble(string key, double value);
 
         bool GetBool(string key, bool defaultValue = false);

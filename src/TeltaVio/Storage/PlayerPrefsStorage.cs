@@ -5,9 +5,9 @@ namespace TeltaVio.Storage
 {
     public class PlayerPrefsStorage : IDataStorage
     {
-        public int GetInt(string key, int defaultValue = 0)
+        public int GetInt(string key)
         {
-            return PlayerPrefs.GetInt(key, defaultValue);
+            return PlayerPrefs.GetInt(key);
         }
 
         public void SetInt(string key, int value)
@@ -16,10 +16,10 @@ namespace TeltaVio.Storage
         }
 
         // PlayerPrefs has no doubles: kept as text so that timestamps keep their precision.
-        public double GetDouble(string key, double defaultValue = 0.0)
+        public double GetDouble(string key)
         {
             double value;
-            return double.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+            return double.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0.0;
         }
 
         public void SetDouble(string key, double value)

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace TeltaVio.Utilities
 {
-    // The one instance of a manager: found in the scene, or created on its own object, and kept across scenes.
     public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         private static T sInstance;

@@ -8,7 +8,6 @@ namespace TeltaVio.Components.UI
     {
         /* Public Properties */
         public TextMeshProUGUI label;
-        public float animationDuration = 0.25f;
 
         /* Variables */
         private int mScore;
@@ -29,7 +28,8 @@ namespace TeltaVio.Components.UI
             }
 
             // Counts to the new score; a newer score takes over the label.
-            LeanTween.value(gameObject, from, score, animationDuration)
+            float duration = 0.25f;
+            LeanTween.value(gameObject, from, score, duration)
                 .setOnUpdate((float value) => {
                     if (version == mVersion) label.text = Mathf.RoundToInt(value).ToString();
                 })

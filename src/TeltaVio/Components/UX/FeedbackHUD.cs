@@ -6,8 +6,6 @@ using UnityEngine.UI;
 
 namespace TeltaVio.Components.UX
 {
-    // Loader and notifications over every scene, on a label of its own.
-    // Notifications show one after another, each for its waiting time; a loader stays until dismissed.
     public class FeedbackHUD : Singleton<FeedbackHUD>
     {
         private struct Notification
