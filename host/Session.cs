@@ -20,7 +20,6 @@ namespace Host
         public Session(string scene = "Start", string dataPath = null)
         {
             Engine.Reset(dataPath);
-            Scenes.Register();
             Engine.LoadScene(scene);
         }
 
@@ -57,9 +56,6 @@ namespace Host
                     if (argument != "escape") return "key escape";
                     Engine.PressKey(KeyCode.Escape);
                     break;
-                case "quit":
-                    Quit();
-                    return "";
                 default:
                     return "commands: show, click NAME, touch X Y, key escape, wait SECONDS, quit";
             }

@@ -51,6 +51,7 @@ namespace Tests
         public Phone Launch(string scene = "Start")
         {
             Engine.Log = Log.Add;
+            Scenes.Register();
             Session = new Session(scene, DataPath);
             Engine.Run(0.5f);
             return this;
