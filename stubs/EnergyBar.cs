@@ -3,13 +3,9 @@ using UnityEngine;
 
 public class EnergyBar : MonoBehaviour
 {
-    public int valueMin { get; private set; }
-    public int valueMax { get; private set; }
-    public int valueCurrent { get; private set; }
-
-    public void SetValueMin(int value) { valueMin = value; }
-    public void SetValueMax(int value) { valueMax = value; }
-    public void SetValueCurrent(int value) { valueCurrent = value; }
+    public void SetValueMin(int value) { }
+    public void SetValueMax(int value) { }
+    public void SetValueCurrent(int value) { }
 }
 
 namespace EnergyBarToolkit

@@ -7,7 +7,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum LeanTweenType { linear, easeShake }
+public enum LeanTweenType { easeShake }
 
 public class LTDescr
 {

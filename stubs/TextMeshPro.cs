@@ -7,8 +7,8 @@ namespace TMPro
     public class TextMeshProUGUI : Graphic
     {
         public string text { get; set; } = "";
-        public float lineSpacing { get; set; }
-        public Vector4 margin { get; set; }
+        public float lineSpacing { set { } }
+        public Vector4 margin { set { } }
 
         public void SetText(string sourceText) { text = sourceText; }
     }

@@ -39,7 +39,7 @@ namespace GooglePlayGames
     public class PlayGamesPlatform
     {
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
-        public static bool DebugLogEnabled { get; set; }
+        public static bool DebugLogEnabled { set { } }
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
         public static PlayGamesPlatform Activate() { Engine.Log("[playgames] activated"); return Instance; }
         public void ShowLeaderboardUI(string leaderboardId) { Engine.Log("[playgames] leaderboard " + leaderboardId); }
@@ -48,7 +48,7 @@ namespace GooglePlayGames
 
 namespace TapticPlugin
 {
-    public enum ImpactFeedback { Light, Medium, Heavy }
+    public enum ImpactFeedback { Light }
 
     public static class TapticManager
     {

@@ -70,7 +70,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Engine
     {
@@ -141,7 +141,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
-            if (sBuildingPrefab) { go.mIsAsset = true; return; }
+            if (sBuildingPrefab) return;
             sObjects.Add(go);
             go.mLive = sBuilding == 0;
         }
@@ -364,8 +364,7 @@ namespace UnityEngine
             copyRoot.transform.SetParent(parent);
             foreach (var copy in copies)
             {
-                if (sBuildingPrefab) copy.mIsAsset = true;
-                else { sObjects.Add(copy); copy.mLive = sBuilding == 0; }
+                if (!sBuildingPrefab) { sObjects.Add(copy); copy.mLive = sBuilding == 0; }
             }
             if (!sBuildingPrefab && sBuilding == 0) AwakeAll(copies);
             return (T)map[original];

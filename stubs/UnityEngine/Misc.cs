@@ -36,57 +36,45 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Vector2 mainTextureOffset { get; private set; }
-        public void SetTextureOffset(string name, Vector2 value) { mainTextureOffset = value; }
+        public void SetTextureOffset(string name, Vector2 value) { }
     }
 
     public sealed class LineRenderer : Component
     {
-        public Material material { get; set; } = new Material();
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
-        public Vector3[] positions { get; private set; } = new Vector3[0];
-        public void SetPositions(Vector3[] positions) { this.positions = positions.ToArray(); }
+        public Material material { get; } = new Material();
+        public float startWidth { set { } }
+        public float endWidth { set { } }
+        public void SetPositions(Vector3[] positions) { }
     }
 
     public sealed class ParticleSystem : Component
     {
         public struct MinMaxGradient
         {
-            public Color color;
-            public MinMaxGradient(Color color) { this.color = color; }
+            public MinMaxGradient(Color color) { }
         }
 
         public struct MainModule
         {
-            readonly ParticleSystem mSystem;
-            internal MainModule(ParticleSystem system) { mSystem = system; }
-            public MinMaxGradient startColor { get { return mSystem.mStartColor; } set { mSystem.mStartColor = value; } }
+            public MinMaxGradient startColor { set { } }
         }
 
         public struct ShapeModule
         {
-            readonly ParticleSystem mSystem;
-            internal ShapeModule(ParticleSystem system) { mSystem = system; }
-            public float radius { get { return mSystem.mRadius; } set { mSystem.mRadius = value; } }
-            public Vector3 position { get { return mSystem.mPosition; } set { mSystem.mPosition = value; } }
+            public float radius { set { } }
+            public Vector3 position { set { } }
         }
 
-        MinMaxGradient mStartColor;
-        float mRadius;
-        Vector3 mPosition;
-
-        public MainModule main { get { return new MainModule(this); } }
-        public ShapeModule shape { get { return new ShapeModule(this); } }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public MainModule main { get { return new MainModule(); } }
+        public ShapeModule shape { get { return new ShapeModule(); } }
+        public void Play() { }
     }
 
     // Logs what it plays; a muted source plays nothing audible.
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        public float volume { set { } }
         public bool mute { get; set; }
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
@@ -96,8 +84,6 @@ namespace UnityEngine
             isPlaying = true;
             if (!mute) Engine.Log("[audio] " + (loop ? "music " : "") + clip?.name);
         }
-
-        public void Stop() { isPlaying = false; }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -144,7 +130,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
         public event EventHandler prepareCompleted;
         public Texture texture { get; private set; }
-        public bool isPlaying { get; private set; }
 
         public void Prepare()
         {
@@ -152,15 +137,15 @@ namespace UnityEngine.Video
             prepareCompleted?.Invoke(this);
         }
 
-        public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Pause() { }
+        public void Stop() { }
     }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    public enum TimeScope { AllTime }
 
     public interface ILocalUser
     {

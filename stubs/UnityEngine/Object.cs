@@ -56,7 +56,6 @@ namespace UnityEngine
     {
         internal List<Component> mComponents = new List<Component>();
         internal bool mActiveSelf = true;
-        internal bool mIsAsset;
         internal bool mLive;
         internal bool mKept;
 
@@ -144,7 +143,6 @@ namespace UnityEngine
         public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
 
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
     }
 
@@ -178,11 +176,9 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
 
-        public Transform parent { get { return mParent; } set { SetParent(value); } }
+        public Transform parent { get { return mParent; } }
 
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        public void SetParent(Transform newParent)
         {
             mParent?.mChildren.Remove(this);
             mParent = newParent;

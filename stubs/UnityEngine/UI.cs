@@ -58,7 +58,7 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
+        public bool raycastTarget { get; } = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -69,7 +69,7 @@ namespace UnityEngine.UI
 
     public class RawImage : Graphic
     {
-        public Texture texture { get; set; }
+        public Texture texture { set { } }
     }
 
     public class Selectable : MonoBehaviour
@@ -91,7 +91,7 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; private set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public void OnPointerClick(PointerEventData eventData)
         {
@@ -102,19 +102,19 @@ namespace UnityEngine.UI
     public class ScrollRect : MonoBehaviour
     {
         public RectTransform content;
-        public float horizontalNormalizedPosition { get; set; }
+        public float horizontalNormalizedPosition { set { } }
     }
 
     public class RectOffset
     {
-        public int left { get; set; }
-        public int right { get; set; }
+        public int left { set { } }
+        public int right { set { } }
     }
 
     public class GridLayoutGroup : MonoBehaviour
     {
-        public RectOffset padding { get; set; } = new RectOffset();
-        public int constraintCount { get; set; }
+        public RectOffset padding { get; } = new RectOffset();
+        public int constraintCount { set { } }
     }
 }
 
@@ -129,7 +129,7 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public float referencePixelsPerUnit { get; set; } = 100f;
+        public float referencePixelsPerUnit { get; } = 100f;
     }
 }
 
@@ -143,7 +143,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     // Scenes are the host's builders, registered with Engine.RegisterScene; a load happens at the end of the frame.
     public static class SceneManager

@@ -43,7 +43,6 @@ namespace UnityEngine
         Quaternion(Vector3 euler) { mEuler = euler; }
         public static Quaternion identity { get { return new Quaternion(Vector3.zero); } }
         public static Quaternion Euler(Vector3 euler) { return new Quaternion(euler); }
-        public static Quaternion Euler(float x, float y, float z) { return new Quaternion(new Vector3(x, y, z)); }
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(Vector3.zero - q.mEuler); }
         public Vector3 eulerAngles { get { return new Vector3(Normalize(mEuler.x), Normalize(mEuler.y), Normalize(mEuler.z)); } }
         public static Quaternion operator *(Quaternion a, Quaternion b) { return new Quaternion(a.mEuler + b.mEuler); }
