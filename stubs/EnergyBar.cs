@@ -1,4 +1,4 @@
-// Stand-in for Energy Bar Toolkit: a bar and its filled renderer, holding their values.
+// Stand-in for Energy Bar Toolkit: a bar, drawn nowhere here, and its filled renderer's colour.
 using UnityEngine;
 
 public class EnergyBar : MonoBehaviour
