@@ -8,7 +8,6 @@ namespace TeltaVio.Utilities
         GameToGameOver
     }
 
-    // Hands a value from one scene to the next: the receiving scene takes it out.
     public static class Bridge<T> where T : struct
     {
         private static readonly Dictionary<Transition, T> sValues = new Dictionary<Transition, T>();
