@@ -362,10 +362,7 @@ namespace UnityEngine
             copyRoot.name = rootObject.name + "(Clone)";
             copyRoot.transform.mParent = null;
             copyRoot.transform.SetParent(parent);
-            foreach (var copy in copies)
-            {
-                if (!sBuildingPrefab) { sObjects.Add(copy); copy.mLive = sBuilding == 0; }
-            }
+            foreach (var copy in copies) Register(copy);
             if (!sBuildingPrefab && sBuilding == 0) AwakeAll(copies);
             return (T)map[original];
         }
