@@ -9,7 +9,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { NonConsumable }
     public enum PurchaseProcessingResult { Complete }
-    public enum InitializationFailureReason { }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
 
     public enum PurchaseFailureReason
     {
@@ -69,6 +69,7 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
     }

@@ -75,6 +75,11 @@ namespace TeltaVio.Monetization
             if (OnInitializationSucceed != null) OnInitializationSucceed();
         }
 
+        public void OnInitializeFailed(InitializationFailureReason error)
+        {
+            if (OnInitializationFailed != null) OnInitializationFailed(error);
+        }
+
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {
             mCatalog.ActivateProduct(e.purchasedProduct);
