@@ -145,7 +145,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode { Single }
 
-    // Scenes are the host's builders, registered with Engine.RegisterScene; a load happens at the end of the frame.
+    // Scenes are the host's builders, registered with Engine.RegisterScene; a load happens at the start of the next frame.
     public static class SceneManager
     {
         public static event UnityAction<Scene, Scene> activeSceneChanged;
