@@ -21,6 +21,9 @@ namespace Tests
         public readonly List<string> Log = new List<string>();
         public Session Session;
 
+        // The scenes are registered once, as the host's Program does; an engine reset keeps them.
+        static Phone() { Scenes.Register(); }
+
         // Saved data from earlier launches, as PlayerPrefs keys and values.
         public Phone(params (string key, object value)[] saved)
         {
@@ -51,7 +54,6 @@ namespace Tests
         public Phone Launch(string scene = "Start")
         {
             Engine.Log = Log.Add;
-            Scenes.Register();
             Session = new Session(scene, DataPath);
             Engine.Run(0.5f);
             return this;
