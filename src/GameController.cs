@@ -457,7 +457,7 @@ public class GameController : MonoBehaviour
 		CancelInvoke("OnTick");
 		mRemainingTime += time;
 		RefreshCountdown();
-		InvokeRepeating("OnTick", 1f, mCountdownTimeStep);
+		InvokeRepeating("OnTick", mCountdownTimeStep, mCountdownTimeStep);
 	}
 
 	private void RefreshCountdown()

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-[CreateAssetMenu(fileName = "TeltaVio/Storage/SoundBundle")]
+[CreateAssetMenu(fileName = "SoundBundle", menuName = "TeltaVio/Storage/SoundBundle")]
 public class SoundBundle : ScriptableObject
 {
     [Serializable]

@@ -128,9 +128,9 @@ namespace Tests
             Assert.True(phone.Logged("[audio] error_pattern"));
             Assert.Contains(Scenes.PlayerGrid.tileViews, t => t.backgroundImage.transform.localRotation.eulerAngles.z != 0f);
 
-            // 20 s after a second's rest, and each of the two patterns adds one (after which the countdown rests again).
+            // 20 s after a second's rest, and each of the two patterns adds one.
             phone.WaitFor("[audio] game_over");
-            Assert.InRange(Time.time - start, 23.5f, 25.5f);
+            Assert.InRange(Time.time - start, 22.5f, 23.5f);
         }
 
         [Fact]
@@ -311,6 +311,7 @@ namespace Tests
         {
             var phone = new Phone(("player.tutorial.seen", 1));
             Assert.Equal(new[] { "PromoClose", "PromoPlay" }, phone.Buttons);
+            Object.FindObjectOfType<EvraVia.Controllers.Overlays.CrossPromoInterstitialOverlay>().OnCTAButtonDidClick(); // a double tap
             phone.Do("click PromoPlay", "wait 0.5");
             Assert.True(phone.Logged("[application] open market://"));
             phone.Do("click CrossPromo");

@@ -49,6 +49,9 @@ namespace Tests
             var reset = Touched((0, 0));
             reset.Reset();
             Assert.True(reset.Equals(new PlayerGrid()));
+
+            Grid none = null;
+            Assert.True(none == null && pattern != none && !pattern.Equals(none));
         }
 
         [Fact]
@@ -67,7 +70,7 @@ namespace Tests
             {
                 var hard = new Pattern();
                 hard.Generate(6, 2, 4);
-                Assert.InRange(Count(hard), 2, 3);
+                Assert.InRange(Count(hard), 2, 4);
                 var easy = new Pattern();
                 easy.Generate(0, 7, 9);
                 Assert.InRange(Count(easy), 1, 5);

@@ -79,6 +79,8 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) { return Math.Clamp(value, min, max); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+        // The shortest turn from one angle to another, in (-180, 180].
+        public static float DeltaAngle(float current, float target) { var delta = ((target - current) % 360f + 360f) % 360f; return delta > 180f ? delta - 360f : delta; }
     }
 
     public static class Random

@@ -42,6 +42,7 @@ namespace App.Models
 			// Other behaviour
 			else {
 				// Check local file
+				filePath = Application.streamingAssetsPath + "/MissionPatterns/" + identifier + ".json";
 				if (File.Exists (filePath)) {
 					string dataAsJson = File.ReadAllText (filePath);
 					PatternsData jsonData = JsonUtility.FromJson<PatternsData> (dataAsJson);
@@ -55,8 +56,12 @@ namespace App.Models
 
 						patterns[i] = pattern;
 					}
+				} else {
+					Debug.LogError ("Mission patterns of " + identifier + " can't be read: " + reader.error);
 				}
 			}
+
+			reader.Dispose ();
 		}
 	}
 

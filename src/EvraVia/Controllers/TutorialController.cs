@@ -207,6 +207,8 @@ namespace EvraVia.Controllers
         {
             ToggleUserInteraction(false);
             StopCountdown();
+            CancelInvoke("RotatePatternForStep3");
+            CancelInvoke("RotatePatternForStep4");
             RemoveHighlightedTargets();
 
             if (OnTutorialDidFinish != null)

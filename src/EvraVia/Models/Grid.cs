@@ -65,7 +65,9 @@ namespace EvraVia.Models
 
 		public override int GetHashCode()
 		{
-			return mTiles.GetHashCode();
+			int hash = 0;
+			foreach (var tile in mTiles) hash = hash * 2 + (tile.IsActive ? 1 : 0);
+			return hash;
 		}
 
 		public override bool Equals(object obj)
@@ -76,6 +78,8 @@ namespace EvraVia.Models
 
 		public bool Equals(Grid other)
 		{
+			if (ReferenceEquals(other, null)) return false;
+
 			for (var i = 0; i < SIZE; i++)
 			{
 				for (var j = 0; j < SIZE; j++)
@@ -89,12 +93,12 @@ namespace EvraVia.Models
 
 		public static bool operator ==(Grid grid1, Grid grid2)
 		{
-			return grid1.Equals(grid2);
+			return ReferenceEquals(grid1, null) ? ReferenceEquals(grid2, null) : grid1.Equals(grid2);
 		}
 
 		public static bool operator !=(Grid grid1, Grid grid2)
 		{
-			return !grid1.Equals(grid2);
+			return !(grid1 == grid2);
 		}
 	}
 }

@@ -176,7 +176,7 @@ namespace EvraVia.Models
 	            // Setup boundaries
 	            int min = Mathf.Min(Grid.SIZE * Grid.SIZE, Mathf.Max(1, minTiles));
 	            int max = Mathf.Max(1, Mathf.Min(Grid.SIZE * Grid.SIZE, maxTiles));
-	            int nActivatedTiles = UnityEngine.Random.Range(min, max);
+	            int nActivatedTiles = UnityEngine.Random.Range(min, max + 1);
 	            List<Vector2> positions = new List<Vector2>();
 	            for (var i = 0; i < Grid.SIZE; i++)
 	            {

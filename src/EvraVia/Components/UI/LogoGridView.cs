@@ -67,7 +67,7 @@ namespace EvraVia.Components.UI
 
             LeanTween.alphaCanvas(mCanvasGroup, 0f, duration);
             LeanTween.scale(gameObject, Vector3.zero, duration);
-            LeanTween.value(gameObject, transform.rotation.eulerAngles.z, 55f, duration)
+            LeanTween.value(gameObject, Mathf.DeltaAngle(0f, transform.rotation.eulerAngles.z), 55f, duration)
                      .setOnUpdate((float value) =>
                      {
                          transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, value));

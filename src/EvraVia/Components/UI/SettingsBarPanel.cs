@@ -32,9 +32,10 @@ namespace EvraVia.Components.UI
 
         private void Start()
         {
-            for (var i = 0; i < iOSOnlyOptions.Length; i += 1)
+            var otherPlatformOptions = Application.platform == RuntimePlatform.IPhonePlayer ? androidOnlyOptions : iOSOnlyOptions;
+            for (var i = 0; i < otherPlatformOptions.Length; i += 1)
             {
-                var option = iOSOnlyOptions[i];
+                var option = otherPlatformOptions[i];
                 option.gameObject.SetActive(false);
             }
 

@@ -17,10 +17,12 @@ namespace EvraVia.Components.UI
         public string clickSoundKey = "click";
 
         private Button mButton;
+        private float mRestY;
 
         private void Awake()
         {
             mButton = GetComponent<Button>();
+            mRestY = transform.localPosition.y;
         }
 
         private void OnEnable()
@@ -66,14 +68,14 @@ namespace EvraVia.Components.UI
         {
             if (!Interactable) return;
             LeanTween.scale(gameObject, new Vector3(0.9f, 0.9f, 0.9f), 0.15f).setEaseInOutBack();
-            LeanTween.moveLocalY(gameObject, -5f, 0.15f).setEaseInOutBack();
+            LeanTween.moveLocalY(gameObject, mRestY - 5f, 0.15f).setEaseInOutBack();
         }
 
         public void OnPointerUp(PointerEventData eventData)
         {
             if (!Interactable) return;
             LeanTween.scale(gameObject, Vector3.one, 0.15f).setEaseInOutBack();
-            LeanTween.moveLocalY(gameObject, 0, 0.15f).setEaseInOutBack();
+            LeanTween.moveLocalY(gameObject, mRestY, 0.15f).setEaseInOutBack();
         }
     }
 }

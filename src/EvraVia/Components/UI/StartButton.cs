@@ -11,10 +11,12 @@ namespace EvraVia.Components.UI
         private Button mButton;
         private bool isPointerDown;
         private bool isPointerExit;
+        private float mRestY;
 
         private void Awake()
         {
             mButton = GetComponent<Button>();
+            mRestY = transform.localPosition.y;
         }
 
         private void Start()
@@ -56,14 +58,14 @@ namespace EvraVia.Components.UI
         {
             LeanTween.cancel(gameObject);
             LeanTween.scale(gameObject, new Vector3(0.9f, 0.9f, 0.9f), 0.15f).setEaseInOutBack();
-            LeanTween.moveLocalY(gameObject, gameObject.transform.localPosition.y - 5, 0.15f).setEaseInOutBack();
+            LeanTween.moveLocalY(gameObject, mRestY - 5, 0.15f).setEaseInOutBack();
         }
 
         private void StartUnpushButtonAnimation()
         {
             LeanTween.cancel(gameObject);
             LeanTween.scale(gameObject, Vector3.one, 0.15f).setEaseInOutBack();
-            LeanTween.moveLocalY(gameObject, gameObject.transform.localPosition.y + 5, 0.15f).setEaseInOutBack()
+            LeanTween.moveLocalY(gameObject, mRestY, 0.15f).setEaseInOutBack()
                 .setOnComplete(() =>
                 {
                     StartInfiniteScale();

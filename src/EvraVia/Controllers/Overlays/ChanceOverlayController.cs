@@ -37,6 +37,8 @@ namespace EvraVia.Controllers.Overlays
 		RectTransform mSkipRectTransform;
 		RectTransform mChanceRectTransform;
 
+		bool mHiding;
+
 		Color mTintColor = Color.white;
 		float mCountdownStep = 0.05f;
 
@@ -77,6 +79,8 @@ namespace EvraVia.Controllers.Overlays
 		}
 
 		public void Hide (Action action = Action.None, System.Action onComplete = null) {
+			this.mHiding = true;
+
 			LeanTween.cancel (mSkipRectTransform);
 			LeanTween.cancel (mChanceRectTransform);
 
@@ -130,6 +134,10 @@ namespace EvraVia.Controllers.Overlays
 		}
 
 		void HandleAction (Action action) {
+			if (this.mHiding) {
+				return;
+			}
+
 			StopCountdown ();
 
 			if (this.autoHide) {

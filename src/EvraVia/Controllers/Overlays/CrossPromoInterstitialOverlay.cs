@@ -25,6 +25,7 @@ namespace EvraVia.Controllers.Overlays
 		#pragma warning restore
 
 		Action<Action> mOnUserActionHandler;
+		bool mHiding;
 
 		void Start () {
 
@@ -58,7 +59,11 @@ namespace EvraVia.Controllers.Overlays
 		}
 
 		public void Hide (System.Action onComplete = null) {
+			this.mHiding = true;
 			this.videoViewer.Stop ();
+
+			LeanTween.cancel (this.overlayRect);
+			LeanTween.cancel (this.backgroundGroup.gameObject);
 
 			LeanTween.alphaCanvas (this.overlayGroup, 0f, this.animationDuration).setEaseInOutExpo ();
 			LeanTween.scale (this.overlayRect, Vector3.zero, this.animationDuration).setEaseInOutExpo ();
@@ -81,6 +86,10 @@ namespace EvraVia.Controllers.Overlays
 		}
 
 		void HandleAction (Action action) {
+			if (this.mHiding) {
+				return;
+			}
+
 			if (this.autoHide) {
 				this.Hide (()=>{
 					if (this.mOnUserActionHandler != null) {
