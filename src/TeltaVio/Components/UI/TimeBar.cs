@@ -1,3 +1,4 @@
+using EvraVia.Appendix;
 using TeltaVio.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,22 +31,22 @@ namespace TeltaVio.Components.UI
 					Singleton<SoundManager>.Instance.Play("tick_time_limit");
 				}
 
-				LeanTween.value(gameObject, new Color(99 / 255f, 99 / 255f, 99 / 255f), new Color(254 / 255f, 77 / 255f, 75 / 255f), 0.25f).setOnUpdate((Color value) => {
+				LeanTween.value(gameObject, ColorProvider.LightGrayColor, new Color(254 / 255f, 77 / 255f, 75 / 255f), 0.25f).setOnUpdate((Color value) => {
 					background.color = value;
 				})
 				.setOnComplete(() => {
-					LeanTween.value(gameObject, new Color(254 / 255f, 75 / 255f, 75 / 255f), new Color(99 / 255f, 99 / 255f, 99 / 255f), 0.25f).setOnUpdate((Color value) => {
+					LeanTween.value(gameObject, ColorProvider.LowTimeColor, ColorProvider.LightGrayColor, 0.25f).setOnUpdate((Color value) => {
 						background.color = value;
 					});
 				});
 			}
 			else
 			{
-				LeanTween.value(gameObject, new Color(99 / 255f, 99 / 255f, 99 / 255f), new Color(147 / 255f, 147 / 255f, 147 / 255f), 0.25f).setOnUpdate((Color value) => {
+				LeanTween.value(gameObject, ColorProvider.LightGrayColor, new Color(147 / 255f, 147 / 255f, 147 / 255f), 0.25f).setOnUpdate((Color value) => {
 					background.color = value;
 				})
 				.setOnComplete(() => {
-					LeanTween.value(gameObject, new Color(147 / 255f, 147 / 255f, 147 / 255f), new Color(99 / 255f, 99 / 255f, 99 / 255f), 0.25f).setOnUpdate((Color value) => {
+					LeanTween.value(gameObject, new Color(147 / 255f, 147 / 255f, 147 / 255f), ColorProvider.LightGrayColor, 0.25f).setOnUpdate((Color value) => {
 						background.color = value;
 					});
 				});
