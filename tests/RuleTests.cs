@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The rules the jobs rest on, part by part.
+    // The rules the game rests on, part by part.
     public class RuleTests
     {
         static Pattern Fed(params int[] lit)

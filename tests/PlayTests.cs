@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Tests
 {
-    // One test a job of DESIGN.md, played from the host.
-    public class JobTests
+    // One test for each of the game's flows, played from the host.
+    public class PlayTests
     {
         [Fact]
         public void Start_OpensTheTutorialFirst_HomeOnceItWasSeen_AfterWarmingUpTheServices()
